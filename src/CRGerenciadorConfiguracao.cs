@@ -209,6 +209,14 @@ namespace CRCfgMgr80
             }
         }
 
+        /// <summary>
+        /// Like CRRegConexao's Class_Initialize_VB6, it has nothing to do: the class holds nothing
+        /// to release.
+        /// </summary>
+        private void Class_Terminate_VB6()
+        {
+        }
+
         public void Dispose()
         {
             this.Dispose(true);

@@ -111,7 +111,7 @@ namespace CRCfgMgr80
 					VBLibrary.VB6Methods.DoEvents6();
 				}
 				short limiteFinal;
-				for (indice = checked((short)unchecked(Tam - tamanho)), limiteFinal = Tam; indice <= limiteFinal; indice = checked((short)unchecked(indice + 1)))
+				for (indice = checked((short)unchecked(tamanho + 1)), limiteFinal = Tam; indice <= limiteFinal; indice = checked((short)unchecked(indice + 1)))
 				{
 					valor = checked((short)System.Math.Round((double)((float)((100f * VBMath.Rnd()) + 1f))));
 					SetByte(valor, posicao);
@@ -327,13 +327,13 @@ namespace CRCfgMgr80
 							MontaRegistro(ref oReg);
 							VBLibrary.VB6FileMethods.FilePut6<byte>((int)nroArq, mvLista, -1L, false, false);
 							inicio = checked(inicio + 1);
-							if (indice % 50 == 0)
-							{
-								VBLibrary.VB6FileMethods.FileClose6(new int[]{nroArq});
-								inicio = checked(indice + 1);
-								proximoArquivo = true;
-								break;
-							}
+						}
+						if (indice % 50 == 0)
+						{
+							VBLibrary.VB6FileMethods.FileClose6(new int[]{nroArq});
+							inicio = checked(indice + 1);
+							proximoArquivo = true;
+							break;
 						}
 					}
 					if (!proximoArquivo)
@@ -355,6 +355,10 @@ namespace CRCfgMgr80
 				ProjectData.ClearProjectError();
 			}
 			return GravaRegistros;
+		}
+		internal void LimpaVetor()
+		{
+			System.Array.Clear(mvLista, 0, mvLista.Length);
 		}
 		internal void MontaRegistro(ref CRRegConexao oReg)
 		{
