@@ -34,13 +34,12 @@ namespace CRCfgMgr80
                 // it only reads.
                 RegistryKey subKey =
                     Registry.LocalMachine.OpenSubKey(
-                        "SOFTWARE\\\\Mitadex\\\\" + pVersao + "\\\\Conexao", true);
+                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Conexao", true);
                 if (!(Information.IsNothing(subKey)))
                 {
-                    // A missing value gives null, which Conversions.ToString turns into an empty
-                    // string.
-                    cr_CarregaCfgConexao.CR_DefaultUserID = Conversions.ToString(subKey.GetValue("DefaultUserID"));
-                    cr_CarregaCfgConexao.CR_DSNRelatorios = Conversions.ToString(subKey.GetValue("DSNRelatorios"));
+                    // A missing value is read as an empty string, so the holder can be saved back.
+                    cr_CarregaCfgConexao.CR_DefaultUserID = Conversions.ToString(subKey.GetValue("DefaultUserID", ""));
+                    cr_CarregaCfgConexao.CR_DSNRelatorios = Conversions.ToString(subKey.GetValue("DSNRelatorios", ""));
                 }
                 tOut = cr_CarregaCfgConexao;
             }
@@ -62,7 +61,7 @@ namespace CRCfgMgr80
             {
                 RegistryKey subKey =
                     Registry.LocalMachine.OpenSubKey(
-                        "SOFTWARE\\\\Mitadex\\\\" + pVersao + "\\\\Aplicativo", true);
+                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo", true);
                 if (!(Information.IsNothing(subKey)))
                 {
                     str = Conversions.ToString(subKey.GetValue("DirSistema"));
@@ -93,17 +92,17 @@ namespace CRCfgMgr80
                     }
                     cr_CarregaCfgAplicativo.CR_DirTemp = str;
                     cr_CarregaCfgAplicativo.CR_TipoPessoaDefault =
-                        Conversions.ToString(subKey.GetValue("TipoPessoaDefault"));
+                        Conversions.ToString(subKey.GetValue("TipoPessoaDefault", ""));
                     cr_CarregaCfgAplicativo.CR_ConfEncerraModulo =
-                        Conversions.ToString(subKey.GetValue("ConfirmaFechamModulo"));
+                        Conversions.ToString(subKey.GetValue("ConfirmaFechamModulo", ""));
                     cr_CarregaCfgAplicativo.CR_MostraTituloToolbar =
-                        Conversions.ToString(subKey.GetValue("MostraTituloToolbar"));
+                        Conversions.ToString(subKey.GetValue("MostraTituloToolbar", ""));
                 }
                 // The preview subkey is read even when the Aplicativo key is missing, so the
                 // position values can be set while the folders stay empty.
                 subKey = 
                     Registry.LocalMachine.OpenSubKey(
-                        "SOFTWARE\\\\Mitadex\\\\" + pVersao + "\\\\Aplicativo\\\\ReportPreview", true);
+                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo\\ReportPreview", true);
                 if (!(Information.IsNothing(subKey)))
                 {
                     str = Conversions.ToString(subKey.GetValue("Topo"));
@@ -158,12 +157,12 @@ namespace CRCfgMgr80
         {
             RegistryKey subKey = 
                 Registry.LocalMachine.OpenSubKey(
-                    "SOFTWARE\\\\Mitadex\\\\" + pVersao + "\\\\Conexao", true);
+                    "SOFTWARE\\Mitadex\\" + pVersao + "\\Conexao", true);
             if (Information.IsNothing(subKey))
             {
                 subKey = 
                     Registry.LocalMachine.OpenSubKey(
-                        "SOFTWARE\\\\Mitadex\\\\" + pVersao, true);
+                        "SOFTWARE\\Mitadex\\" + pVersao, true);
                 // CreateSubKey's result is discarded and the key is reopened writable before the
                 // values are set.
                 subKey.CreateSubKey("Conexao");
@@ -181,7 +180,7 @@ namespace CRCfgMgr80
         {
             RegistryKey subKey = 
                 Registry.LocalMachine.OpenSubKey(
-                    "SOFTWARE\\\\Mitadex\\\\" + pVersao + "\\\\Aplicativo", true);
+                    "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo", true);
             if (!(Information.IsNothing(subKey)))
             {
                 subKey.SetValue("ConfirmaFechamModulo", pCfgApp.CR_ConfEncerraModulo);
@@ -191,12 +190,12 @@ namespace CRCfgMgr80
                 subKey.SetValue("TipoPessoaDefault", pCfgApp.CR_TipoPessoaDefault);
                 subKey = 
                     Registry.LocalMachine.OpenSubKey(
-                        "SOFTWARE\\\\Mitadex\\\\" + pVersao + "\\\\Aplicativo\\\\ReportPreview", true);
+                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo\\ReportPreview", true);
                 if (Information.IsNothing(subKey))
                 {
                     subKey = 
                         Registry.LocalMachine.OpenSubKey(
-                            "SOFTWARE\\\\Mitadex\\\\" + pVersao + "\\\\Aplicativo", true);
+                            "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo", true);
                     subKey.CreateSubKey("ReportPreview");
                     subKey = subKey.OpenSubKey("ReportPreview", true);
                 }
