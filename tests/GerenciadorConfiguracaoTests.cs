@@ -5,11 +5,16 @@ using Microsoft.Win32;
 using Xunit;
 
 // Each test works on a version key of its own, below the registry folder that the test command
-// gives in MONO_REGISTRY_PATH.
-public class GerenciadorConfiguracaoTests
+// gives in MONO_REGISTRY_PATH, and disposes of its configuration manager at the end.
+public class GerenciadorConfiguracaoTests : IDisposable
 {
 	private readonly CRGerenciadorConfiguracao mGerenciador = new CRGerenciadorConfiguracao();
 	private readonly string mVersao = "T" + Guid.NewGuid().ToString("N");
+
+	public void Dispose()
+	{
+		mGerenciador.Dispose();
+	}
 
 	// Creates the key below the version key, with the values given as name, value pairs.
 	private RegistryKey Chave(string caminho, params string[] valores)
