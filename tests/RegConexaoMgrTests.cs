@@ -19,7 +19,7 @@ public class RegConexaoMgrTests
 		return new CRRegConexaoMgr { DirSistema = pasta };
 	}
 
-	private static CRRegConexao[] Grava(string pasta, params CRRegConexao[] registros)
+	private static void Grava(string pasta, params CRRegConexao[] registros)
 	{
 		Collection lista = new Collection();
 		foreach (CRRegConexao registro in registros)
@@ -27,7 +27,6 @@ public class RegConexaoMgrTests
 			lista.Add(registro);
 		}
 		Assert.True(Gerenciador(pasta).GravaRegistros(ref lista));
-		return registros;
 	}
 
 	private static CRRegConexao[] Busca(string pasta, bool versao77 = false)

@@ -90,7 +90,10 @@ namespace VBLibrary
 			}
 			Array parte = restante < Value.Length ? Array.CreateInstance(typeof(T), (int)restante) : Value;
 			FileSystem.FileGet(FileNumber, ref parte, RecordNumber, ArrayIsDynamic, StringIsFixedLength);
-			Array.Copy(parte, Value, parte.Length);
+			if (parte != Value)
+			{
+				Array.Copy(parte, Value, parte.Length);
+			}
 		}
 
 		public static void FilePut6<T>(int FileNumber, T[] Value, long RecordNumber, bool ArrayIsDynamic, bool StringIsFixedLength)
