@@ -30,16 +30,16 @@ namespace CRCfgMgr80
             }
             else
             {
-                // Opened writable, so the load needs write access to the machine hive even though
-                // it only reads.
+                // Opened read-only, so the load needs no write access to the machine hive.
                 RegistryKey subKey =
                     Registry.LocalMachine.OpenSubKey(
-                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Conexao", true);
+                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Conexao", false);
                 if (!(Information.IsNothing(subKey)))
                 {
                     // A missing value is read as an empty string, so the holder can be saved back.
                     cr_CarregaCfgConexao.CR_DefaultUserID = Conversions.ToString(subKey.GetValue("DefaultUserID", ""));
                     cr_CarregaCfgConexao.CR_DSNRelatorios = Conversions.ToString(subKey.GetValue("DSNRelatorios", ""));
+                    subKey.Close();
                 }
                 tOut = cr_CarregaCfgConexao;
             }
@@ -61,7 +61,7 @@ namespace CRCfgMgr80
             {
                 RegistryKey subKey =
                     Registry.LocalMachine.OpenSubKey(
-                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo", true);
+                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo", false);
                 if (!(Information.IsNothing(subKey)))
                 {
                     str = Conversions.ToString(subKey.GetValue("DirSistema"));
@@ -97,12 +97,13 @@ namespace CRCfgMgr80
                         Conversions.ToString(subKey.GetValue("ConfirmaFechamModulo", ""));
                     cr_CarregaCfgAplicativo.CR_MostraTituloToolbar =
                         Conversions.ToString(subKey.GetValue("MostraTituloToolbar", ""));
+                    subKey.Close();
                 }
                 // The preview subkey is read even when the Aplicativo key is missing, so the
                 // position values can be set while the folders stay empty.
                 subKey = 
                     Registry.LocalMachine.OpenSubKey(
-                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo\\ReportPreview", true);
+                        "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo\\ReportPreview", false);
                 if (!(Information.IsNothing(subKey)))
                 {
                     str = Conversions.ToString(subKey.GetValue("Topo"));
@@ -143,6 +144,7 @@ namespace CRCfgMgr80
                     {
                         cr_CarregaCfgAplicativo.CR_RPAltura = Conversions.ToString(Conversion.Val(str));
                     }
+                    subKey.Close();
                 }
                 tOut = cr_CarregaCfgAplicativo;
             }
@@ -163,13 +165,16 @@ namespace CRCfgMgr80
                 subKey = 
                     Registry.LocalMachine.OpenSubKey(
                         "SOFTWARE\\Mitadex\\" + pVersao, true);
-                // CreateSubKey's result is discarded and the key is reopened writable before the
+                // CreateSubKey's result is closed and the key is reopened writable before the
                 // values are set.
-                subKey.CreateSubKey("Conexao");
+                subKey.CreateSubKey("Conexao").Close();
+                RegistryKey chaveVersao = subKey;
                 subKey = subKey.OpenSubKey("Conexao", true);
+                chaveVersao.Close();
             }
             subKey.SetValue("DefaultUserID", pCfgConexao.CR_DefaultUserID);
             subKey.SetValue("DSNRelatorios", pCfgConexao.CR_DSNRelatorios);
+            subKey.Close();
         }
 
         /// <summary>
@@ -188,6 +193,7 @@ namespace CRCfgMgr80
                 subKey.SetValue("DirSistema", pCfgApp.CR_DirSistema);
                 subKey.SetValue("DirTemp", pCfgApp.CR_DirTemp);
                 subKey.SetValue("TipoPessoaDefault", pCfgApp.CR_TipoPessoaDefault);
+                subKey.Close();
                 subKey = 
                     Registry.LocalMachine.OpenSubKey(
                         "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo\\ReportPreview", true);
@@ -196,8 +202,10 @@ namespace CRCfgMgr80
                     subKey = 
                         Registry.LocalMachine.OpenSubKey(
                             "SOFTWARE\\Mitadex\\" + pVersao + "\\Aplicativo", true);
-                    subKey.CreateSubKey("ReportPreview");
+                    subKey.CreateSubKey("ReportPreview").Close();
+                    RegistryKey chaveAplicativo = subKey;
                     subKey = subKey.OpenSubKey("ReportPreview", true);
+                    chaveAplicativo.Close();
                 }
                 // Preview values are written as the strings held, so the numeric Val cleanup done
                 // on load is not repeated here.
@@ -205,6 +213,7 @@ namespace CRCfgMgr80
                 subKey.SetValue("LadoEsq", pCfgApp.CR_RPLadoEsq);
                 subKey.SetValue("Altura", pCfgApp.CR_RPAltura);
                 subKey.SetValue("Largura", pCfgApp.CR_RPLargura);
+                subKey.Close();
             }
         }
 

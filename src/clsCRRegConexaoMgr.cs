@@ -213,12 +213,13 @@ namespace CRCfgMgr80
 							mvLista = mvListaAux;
 							oReg = new CRRegConexao();
 							oReg.Ativo = true;
-							if (mMax == 1 & !(iC_NROBYTES == 600))
+							if (mMax >= 1 & !(iC_NROBYTES == 600))
 							{
 								mvLista = new byte[checked(iC_UBOUND + 1)];
 							}
 							VBLibrary.VB6FileMethods.FileGet6<byte>((int)mFree, ref mvLista, (long)checked((short)unchecked(iC_NROBYTES * mMax) + 1), false, false);
-							if (VBLibrary.VB6FileMethods.EOF6((int)mFree))
+							// A file of one 480-byte record ends inside the first, 600-byte read.
+							if (VBLibrary.VB6FileMethods.EOF6((int)mFree) & !(mMax == 0 & VBLibrary.VB6FileMethods.LOF6((int)mFree) == 480))
 							{
 								break;
 							}
@@ -340,6 +341,12 @@ namespace CRCfgMgr80
 					{
 						break;
 					}
+				}
+				// Numbered files left from an earlier, longer list would be read back with the new ones.
+				while (!string.IsNullOrEmpty(FileSystem.Dir(mSisPath + "HSeg80" + checked(seqArq + 1) + ".cnx", FileAttribute.Normal)))
+				{
+					seqArq = checked((short)(seqArq + 1));
+					FileSystem.Kill(mSisPath + "HSeg80" + seqArq + ".cnx");
 				}
 				GravaRegistros = true;
 				VBLibrary.VB6FileMethods.FileClose6(new int[]{nroArq});

@@ -70,6 +70,11 @@ public class RegConexaoMgrTests
 		Assert.Equal(new[] { "HSeg80.cnx", "HSeg801.cnx", "HSeg802.cnx" },
 			Directory.GetFiles(pasta).Select(Path.GetFileName).OrderBy(n => n.Length).ThenBy(n => n));
 		Assert.Equal(registros.Where(r => r.Ativo).Select(r => r.FonteDados), Busca(pasta).Select(r => r.FonteDados));
+
+		// A shorter list leaves no numbered file of the longer one behind.
+		Grava(pasta, registros[0]);
+		Assert.Equal(new[] { "HSeg80.cnx" }, Directory.GetFiles(pasta).Select(Path.GetFileName));
+		Assert.Equal(new[] { "DSN1" }, Busca(pasta).Select(r => r.FonteDados));
 	}
 
 	[Fact]
@@ -96,6 +101,9 @@ public class RegConexaoMgrTests
 
 		Assert.Equal(registros.Select(r => new object[] { r.FonteDados, r.PathBD, r.Trusted, r.DSNDefault }),
 			lidos.Select(r => new object[] { r.FonteDados, r.PathBD, r.Trusted, r.DSNDefault }));
+		// A file of one record is shorter than the 600 bytes of the first read.
+		File.WriteAllBytes(Path.Combine(pasta, "HSeg77.cnx"), antigo.Take(480).ToArray());
+		Assert.Equal(new[] { "DSN0" }, Busca(pasta, true).Select(r => r.FonteDados));
 	}
 
 	[Fact]

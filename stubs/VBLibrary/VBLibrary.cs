@@ -52,7 +52,7 @@ namespace VBLibrary
 
 	public static class VB6FileMethods
 	{
-		// File numbers whose last FileGet6 found nothing left to read at its position.
+		// File numbers whose last FileGet6 could not read the whole array.
 		private static readonly HashSet<int> mFimArquivo = new HashSet<int>();
 
 		/// <summary>Only the range 0 (file numbers 1 to 255) is asked for.</summary>
@@ -67,9 +67,13 @@ namespace VBLibrary
 			mFimArquivo.Remove(FileNumber);
 		}
 
+		public static long LOF6(int FileNumber)
+		{
+			return FileSystem.LOF(FileNumber);
+		}
+
 		/// <summary>
-		/// True once a FileGet6 found nothing left to read at its position; a read that finds
-		/// only part of the array still counts as a read.
+		/// False until a FileGet6 is unable to read the whole array, as in Visual Basic.
 		/// </summary>
 		public static bool EOF6(int FileNumber)
 		{
@@ -83,9 +87,12 @@ namespace VBLibrary
 		public static void FileGet6<T>(int FileNumber, ref T[] Value, long RecordNumber, bool ArrayIsDynamic, bool StringIsFixedLength)
 		{
 			long restante = (FileSystem.LOF(FileNumber) - RecordNumber + 1) / Marshal.SizeOf(typeof(T));
-			if (restante <= 0)
+			if (restante < Value.Length)
 			{
 				mFimArquivo.Add(FileNumber);
+			}
+			if (restante <= 0)
+			{
 				return;
 			}
 			Array parte = restante < Value.Length ? Array.CreateInstance(typeof(T), (int)restante) : Value;
