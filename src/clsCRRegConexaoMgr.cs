@@ -96,7 +96,8 @@ namespace CRCfgMgr80
 			}
 			else
 			{
-				texto = Campo;
+				// A field holds at most Tam characters; a longer text would run into the next field.
+				texto = Strings.Left(Campo, Tam);
 				short indice;
 				short tamanho = checked((short)VBLibrary.VB6Methods.Len6(texto));
 				SetByte(tamanho, Pos);

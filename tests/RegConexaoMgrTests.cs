@@ -56,6 +56,11 @@ public class RegConexaoMgrTests
 		CRRegConexao servidor = lidos[2];
 		Assert.Equal(new object[] { (short)1, (short)1, "srv01", true, "" },
 			new object[] { servidor.PersistSecInfo, servidor.UseSPAppRole, servidor.Servidor, servidor.Trusted, servidor.PathBD });
+
+		// A text longer than its field is cut to the field's width and leaves the next fields alone.
+		Grava(pasta, new CRRegConexao { Ativo = true, TipoBD = 0, FonteDados = new string('f', 30), UserID = "ana", PathBD = caminho + "xy", Trusted = true });
+		CRRegConexao longo = Busca(pasta)[0];
+		Assert.Equal(new object[] { new string('f', 25), "ana", caminho, true }, new object[] { longo.FonteDados, longo.UserID, longo.PathBD, longo.Trusted });
 	}
 
 	[Fact]
