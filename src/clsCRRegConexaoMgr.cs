@@ -51,11 +51,11 @@ namespace CRCfgMgr80
 		{
 			if (Arg < 0 | Arg > 255)
 			{
-				Information.Err().Raise(751, "CRRegConexaoMgr:SetByte", null, ctErr, null);
+				Information.Err().Raise(751, ctObj + "SetByte", null, ctErr, null);
 			}
-			else if (Pos < 0 | Pos > 598)
+			else if (Pos < 0 | Pos > C_LIMITE)
 			{
-				Information.Err().Raise(750, "CRRegConexaoMgr:SetByte", null, ctErr, null);
+				Information.Err().Raise(750, ctObj + "SetByte", null, ctErr, null);
 			}
 			else
 			{
@@ -69,9 +69,9 @@ namespace CRCfgMgr80
 		internal short GetByte(short Pos)
 		{
 			short GetByte = default(short);
-			if (Pos < 0 | Pos > 598)
+			if (Pos < 0 | Pos > C_LIMITE)
 			{
-				Information.Err().Raise(750, "CRRegConexaoMgr:GetByte", null, ctErr, null);
+				Information.Err().Raise(750, ctObj + "GetByte", null, ctErr, null);
 				GetByte = checked((short)0);
 			}
 			else
@@ -86,13 +86,13 @@ namespace CRCfgMgr80
 		internal void EncriptaCampo(string Campo, short Pos, short Tam)
 		{
 			string texto = "";
-			if (Pos < 0 | Pos > 598)
+			if (Pos < 0 | Pos > C_LIMITE)
 			{
-				Information.Err().Raise(750, "CRRegConexaoMgr:EncriptaCampo", null, ctErr, null);
+				Information.Err().Raise(750, ctObj + "EncriptaCampo", null, ctErr, null);
 			}
-			else if (checked((short)unchecked(Pos + Tam)) > 598)
+			else if (checked((short)unchecked(Pos + Tam)) > C_LIMITE)
 			{
-				Information.Err().Raise(750, "CRRegConexaoMgr:EncriptaCampo", null, ctErr, null);
+				Information.Err().Raise(750, ctObj + "EncriptaCampo", null, ctErr, null);
 			}
 			else
 			{
@@ -126,11 +126,11 @@ namespace CRCfgMgr80
 		{
 			if (Pos < 0 | Pos > 524)
 			{
-				Information.Err().Raise(750, "CRRegConexaoMgr:EncriptaTail", null, ctErr, null);
+				Information.Err().Raise(750, ctObj + "EncriptaTail", null, ctErr, null);
 			}
 			else if (checked((short)unchecked(Pos + Tam)) > 524)
 			{
-				Information.Err().Raise(750, "CRRegConexaoMgr:EncriptaTail", null, ctErr, null);
+				Information.Err().Raise(750, ctObj + "EncriptaTail", null, ctErr, null);
 			}
 			else
 			{
@@ -178,7 +178,7 @@ namespace CRCfgMgr80
 			short mFree = default(short);
 			if (Strings.Trim(mSisPath) == "")
 			{
-				Information.Err().Raise(665, "CRRegConexaoMgr:BuscaRegistros", null, ctErr, null);
+				Information.Err().Raise(665, ctObj + "BuscaRegistros", null, ctErr, null);
 			}
 			else
 			{
@@ -197,15 +197,15 @@ namespace CRCfgMgr80
 					}
 					else
 					{
-						iC_UBOUND = checked((short)599);
-						iC_NROBYTES = checked((short)600);
-						iC_LIMITE = checked((short)598);
+						iC_UBOUND = C_UBOUND;
+						iC_NROBYTES = C_NROBYTES;
+						iC_LIMITE = C_LIMITE;
 						mMax = checked((short)0);
 						mFree = checked((short)(-1));
 						mFree = checked((short)VBLibrary.VB6FileMethods.FreeFile6(0));
 						VBLibrary.VB6FileMethods.FileOpen6((int)mFree, mNomeArq, OpenMode.Binary, OpenAccess.Read, OpenShare.Default, -1);
-						mvLista = new byte[600];
-						mvListaAux = new byte[600];
+						mvLista = new byte[C_NROBYTES];
+						mvListaAux = new byte[C_NROBYTES];
 						LimpaVetor();
 						mvListaAux = mvLista;
 						// Efetua laço até chegar no EOF
@@ -214,7 +214,7 @@ namespace CRCfgMgr80
 							mvLista = mvListaAux;
 							oReg = new CRRegConexao();
 							oReg.Ativo = true;
-							if (mMax >= 1 & !(iC_NROBYTES == 600))
+							if (mMax >= 1 & !(iC_NROBYTES == C_NROBYTES))
 							{
 								mvLista = new byte[checked(iC_UBOUND + 1)];
 							}
@@ -301,10 +301,10 @@ namespace CRCfgMgr80
 				{
 					seqArq = checked((short)(seqArq + 1));
 					GravaRegistros = false;
-					mvLista = new byte[600];
+					mvLista = new byte[C_NROBYTES];
 					if (Strings.Trim(mSisPath) == "")
 					{
-						Information.Err().Raise(665, "CRRegConexaoMgr:GravaRegistros", null, ctErr, null);
+						Information.Err().Raise(665, ctObj + "GravaRegistros", null, ctErr, null);
 						return GravaRegistros;
 					}
 					if (Strings.Right(mSisPath, 1) != "\\")
