@@ -128,7 +128,7 @@ namespace CRCfgMgr80
             // The getter throws if the stored text is not a number within the short range; only
             // the setter below ever writes it, always with a short.
             get { return Conversions.ToShort(this.mProtIntSec); }
-            set { this.mProtIntSec = Conversions.ToString((int)value); }
+            set { this.mProtIntSec = Conversions.ToString(value); }
         }
 
         public short DSNDefault

@@ -62,7 +62,7 @@ namespace CRCfgMgr80
 				short parteBaixa = checked((short)(Arg % 16));
 				short parteAlta = checked((short)Conversion.Int(Arg / 16d));
 				mvLista[Pos] = checked((byte)parteBaixa);
-				checked{mvLista[Pos + 1] = (byte)parteAlta;}
+				mvLista[checked(Pos + 1)] = checked((byte)parteAlta);
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
@@ -72,7 +72,7 @@ namespace CRCfgMgr80
 			if (Pos < 0 | Pos > C_LIMITE)
 			{
 				Information.Err().Raise(750, ctObj + "GetByte", null, ctErr, null);
-				GetByte = checked((short)0);
+				GetByte = 0;
 			}
 			else
 			{
@@ -90,7 +90,7 @@ namespace CRCfgMgr80
 			{
 				Information.Err().Raise(750, ctObj + "EncriptaCampo", null, ctErr, null);
 			}
-			else if (checked((short)unchecked(Pos + Tam)) > C_LIMITE)
+			else if (checked((short)(Pos + Tam)) > C_LIMITE)
 			{
 				Information.Err().Raise(750, ctObj + "EncriptaCampo", null, ctErr, null);
 			}
@@ -103,18 +103,16 @@ namespace CRCfgMgr80
 				SetByte(tamanho, Pos);
 				short valor;
 				short posicao = checked((short)(Pos + 2));
-				short limite;
-				for (indice = 1, limite = tamanho; indice <= limite; indice = checked((short)unchecked(indice + 1)))
+				for (indice = 1; indice <= tamanho; indice = checked((short)(indice + 1)))
 				{
 					valor = checked((short)Strings.Asc(Strings.Mid(texto, indice, 1)));
 					SetByte(valor, posicao);
 					posicao = checked((short)(posicao + 2));
 					VBLibrary.VB6Methods.DoEvents6();
 				}
-				short limiteFinal;
-				for (indice = checked((short)unchecked(tamanho + 1)), limiteFinal = Tam; indice <= limiteFinal; indice = checked((short)unchecked(indice + 1)))
+				for (indice = checked((short)(tamanho + 1)); indice <= Tam; indice = checked((short)(indice + 1)))
 				{
-					valor = checked((short)System.Math.Round((double)((float)((100f * VBMath.Rnd()) + 1f))));
+					valor = checked((short)System.Math.Round(100f * VBMath.Rnd() + 1f));
 					SetByte(valor, posicao);
 					posicao = checked((short)(posicao + 2));
 					VBLibrary.VB6Methods.DoEvents6();
@@ -128,7 +126,7 @@ namespace CRCfgMgr80
 			{
 				Information.Err().Raise(750, ctObj + "EncriptaTail", null, ctErr, null);
 			}
-			else if (checked((short)unchecked(Pos + Tam)) > 524)
+			else if (checked((short)(Pos + Tam)) > 524)
 			{
 				Information.Err().Raise(750, ctObj + "EncriptaTail", null, ctErr, null);
 			}
@@ -136,11 +134,10 @@ namespace CRCfgMgr80
 			{
 				short indice;
 				short posicao = Pos;
-				short limite;
 				short valor;
-				for (indice = 1, limite = Tam; indice <= limite; indice = checked((short)unchecked(indice + 1)))
+				for (indice = 1; indice <= Tam; indice = checked((short)(indice + 1)))
 				{
-					valor = checked((short)System.Math.Round((double)((float)((100f * VBMath.Rnd()) + 1f))));
+					valor = checked((short)System.Math.Round(100f * VBMath.Rnd() + 1f));
 					SetByte(valor, posicao);
 					posicao = checked((short)(posicao + 2));
 					VBLibrary.VB6Methods.DoEvents6();
@@ -150,18 +147,16 @@ namespace CRCfgMgr80
 		internal string DesencriptaCampo(short Pos)
 		{
 			short posicao = checked((short)(Pos + 2));
-			string caractere = "";
 			byte parteBaixa = mvLista[Pos];
 			short indice;
 			short parteAlta = mvLista[checked(Pos + 1)];
 			string resultado = "";
 			short tamanho = checked((short)(parteBaixa + (16 * parteAlta)));
-			for (indice = 1; indice <= tamanho; indice = checked((short)unchecked(indice + 1)))
+			for (indice = 1; indice <= tamanho; indice = checked((short)(indice + 1)))
 			{
 				byte baixa = mvLista[posicao];
 				parteAlta = mvLista[checked(posicao + 1)];
-				caractere = Conversions.ToString(VBLibrary.VB6VariantMethods.Chr6(checked(baixa + (16 * parteAlta))));
-				resultado += caractere;
+				resultado += Conversions.ToString(VBLibrary.VB6VariantMethods.Chr6(checked(baixa + (16 * parteAlta))));
 				posicao = checked((short)(posicao + 2));
 			}
 			return resultado;
@@ -200,16 +195,14 @@ namespace CRCfgMgr80
 						iC_UBOUND = C_UBOUND;
 						iC_NROBYTES = C_NROBYTES;
 						iC_LIMITE = C_LIMITE;
-						mMax = checked((short)0);
-						mFree = checked((short)(-1));
+						mMax = 0;
 						mFree = checked((short)VBLibrary.VB6FileMethods.FreeFile6(0));
-						VBLibrary.VB6FileMethods.FileOpen6((int)mFree, mNomeArq, OpenMode.Binary, OpenAccess.Read, OpenShare.Default, -1);
+						VBLibrary.VB6FileMethods.FileOpen6(mFree, mNomeArq, OpenMode.Binary, OpenAccess.Read, OpenShare.Default, -1);
 						mvLista = new byte[C_NROBYTES];
-						mvListaAux = new byte[C_NROBYTES];
 						LimpaVetor();
 						mvListaAux = mvLista;
 						// Efetua laço até chegar no EOF
-						while (!VBLibrary.VB6FileMethods.EOF6((int)mFree))
+						while (!VBLibrary.VB6FileMethods.EOF6(mFree))
 						{
 							mvLista = mvListaAux;
 							oReg = new CRRegConexao();
@@ -218,15 +211,15 @@ namespace CRCfgMgr80
 							{
 								mvLista = new byte[checked(iC_UBOUND + 1)];
 							}
-							VBLibrary.VB6FileMethods.FileGet6<byte>((int)mFree, ref mvLista, (long)checked((short)unchecked(iC_NROBYTES * mMax) + 1), false, false);
+							VBLibrary.VB6FileMethods.FileGet6<byte>(mFree, ref mvLista, checked((short)(iC_NROBYTES * mMax) + 1), false, false);
 							// A file of one 480-byte record ends inside the first, 600-byte read.
-							if (VBLibrary.VB6FileMethods.EOF6((int)mFree) & !(mMax == 0 & VBLibrary.VB6FileMethods.LOF6((int)mFree) == 480))
+							if (VBLibrary.VB6FileMethods.EOF6(mFree) & !(mMax == 0 & VBLibrary.VB6FileMethods.LOF6(mFree) == 480))
 							{
 								break;
 							}
 							if (GetByte(420) > 1)
 							{
-								oReg.Trusted = ((GetByte(420) == 3) ? 1 : 0) != 0;
+								oReg.Trusted = GetByte(420) == 3;
 							}
 							else
 							{
@@ -234,7 +227,7 @@ namespace CRCfgMgr80
 								iC_NROBYTES = checked((short)480);
 								iC_UBOUND = checked((short)(iC_NROBYTES - 1));
 								iC_LIMITE = checked((short)(iC_NROBYTES - 2));
-								oReg.Trusted = (GetByte(420) != 0) ? true : false;
+								oReg.Trusted = GetByte(420) != 0;
 							}
 							oReg.Metodo = GetByte(0);
 							oReg.TipoBD = GetByte(2);
@@ -294,8 +287,7 @@ namespace CRCfgMgr80
 				CRRegConexao oReg;
 				short indice;
 				int inicio;
-				short seqArq = checked((short)0);
-				seqArq = checked((short)(-1));
+				short seqArq = -1;
 				inicio = 1;
 				while (true)
 				{
@@ -318,16 +310,16 @@ namespace CRCfgMgr80
 					}
 					LimpaVetor();
 					nroArq = checked((short)VBLibrary.VB6FileMethods.FreeFile6(0));
-					VBLibrary.VB6FileMethods.FileOpen6((int)nroArq, mNomeArq, OpenMode.Binary, OpenAccess.Default, OpenShare.Default, -1);
+					VBLibrary.VB6FileMethods.FileOpen6(nroArq, mNomeArq, OpenMode.Binary, OpenAccess.Default, OpenShare.Default, -1);
 					bool proximoArquivo = false;
 					short ultimo = checked((short)pRegs.Count);
-					for (indice = checked((short)inicio); indice <= ultimo; indice = checked((short)unchecked(indice + 1)))
+					for (indice = checked((short)inicio); indice <= ultimo; indice = checked((short)(indice + 1)))
 					{
 						oReg = (CRRegConexao)pRegs[indice];
 						if (oReg.Ativo)
 						{
 							MontaRegistro(ref oReg);
-							VBLibrary.VB6FileMethods.FilePut6<byte>((int)nroArq, mvLista, -1L, false, false);
+							VBLibrary.VB6FileMethods.FilePut6<byte>(nroArq, mvLista, -1L, false, false);
 							inicio = checked(inicio + 1);
 						}
 						if (indice % 50 == 0)
@@ -375,10 +367,8 @@ namespace CRCfgMgr80
 			EncriptaCampo(oReg.FonteDados, 4, 25);
 			EncriptaCampo(oReg.UserID, 56, 25);
 			EncriptaCampo(oReg.UserPWD, 108, 25);
-			short valor = checked((short)(oReg.Trusted ? 3 : 2));
-			SetByte(valor, 420);
-			valor = oReg.DSNDefault;
-			SetByte(valor, 594);
+			SetByte((short)(oReg.Trusted ? 3 : 2), 420);
+			SetByte(oReg.DSNDefault, 594);
 			if (oReg.TipoBD == 0)
 			{
 				EncriptaCampo(oReg.PathBD, 160, 128);
